@@ -183,8 +183,8 @@ namespace VVVV.Nodes
 				LinkedList<Edge> edges = new LinkedList<Edge>();
 				LinkedList<Vector3D> outputPoints = new LinkedList<Vector3D>();
 				LinkedList<Vector3D> outputNormals = new LinkedList<Vector3D>();
-				LinkedList<Vector2D> outputTexCoordsCoords = new LinkedList<Vector2D>();
-				LinkedList<Vector2D> outputOriginalTexCoordsCoords = new LinkedList<Vector2D>();
+				LinkedList<Vector2D> outputTexCoords = new LinkedList<Vector2D>();
+				LinkedList<Vector2D> outputOriginalTexCoords = new LinkedList<Vector2D>();
 				LinkedList<int> outputIndices = new LinkedList<int>();
 				double v1index, v2index, v3index;
 				Vector3D v1, v2, v3, n1, n2, n3;
@@ -241,26 +241,26 @@ namespace VVVV.Nodes
 						int ov1 = outputPoints.Count;
 						outputPoints.AddLast(v1);
 						outputNormals.AddLast(n1);
-						outputTexCoordsCoords.AddLast(new Vector2D(0.0, 1.0));
-						outputOriginalTexCoordsCoords.AddLast(t1);
+						outputTexCoords.AddLast(new Vector2D(0.0, 1.0));
+						outputOriginalTexCoords.AddLast(t1);
 
 						// This copy has the same position and normal as the one above and differs
 						// only in fin v (0 instead of 1), so the quad has zero area as emitted.
 						outputPoints.AddLast(v1);
 						outputNormals.AddLast(n1);
-						outputTexCoordsCoords.AddLast(new Vector2D(0.0, 0.0));
-						outputOriginalTexCoordsCoords.AddLast(t1);
+						outputTexCoords.AddLast(new Vector2D(0.0, 0.0));
+						outputOriginalTexCoords.AddLast(t1);
 
 						int ov2 = outputPoints.Count;
 						outputPoints.AddLast(v2);
 						outputNormals.AddLast(n2);
-						outputTexCoordsCoords.AddLast(new Vector2D(1.0, 1.0));
-						outputOriginalTexCoordsCoords.AddLast(t2);
+						outputTexCoords.AddLast(new Vector2D(1.0, 1.0));
+						outputOriginalTexCoords.AddLast(t2);
 
 						outputPoints.AddLast(v2);
 						outputNormals.AddLast(n2);
-						outputTexCoordsCoords.AddLast(new Vector2D(1.0, 0.0));
-						outputOriginalTexCoordsCoords.AddLast(t2);
+						outputTexCoords.AddLast(new Vector2D(1.0, 0.0));
+						outputOriginalTexCoords.AddLast(t2);
 
 						// Both triangles use the same vertex order relative to the edge, so they
 						// share one winding.
@@ -279,25 +279,25 @@ namespace VVVV.Nodes
 						int ov2 = outputPoints.Count;
 						outputPoints.AddLast(v2);
 						outputNormals.AddLast(n2);
-						outputTexCoordsCoords.AddLast(new Vector2D(0.0, 1.0));
-						outputOriginalTexCoordsCoords.AddLast(t2);
+						outputTexCoords.AddLast(new Vector2D(0.0, 1.0));
+						outputOriginalTexCoords.AddLast(t2);
 
 						outputPoints.AddLast(v2);
 						outputNormals.AddLast(n2);
-						outputTexCoordsCoords.AddLast(new Vector2D(0.0, 0.0));
-						outputOriginalTexCoordsCoords.AddLast(t2);
+						outputTexCoords.AddLast(new Vector2D(0.0, 0.0));
+						outputOriginalTexCoords.AddLast(t2);
 
 						int ov3 = outputPoints.Count;
 
 						outputPoints.AddLast(v3);
 						outputNormals.AddLast(n3);
-						outputTexCoordsCoords.AddLast(new Vector2D(1.0, 1.0));
-						outputOriginalTexCoordsCoords.AddLast(t3);
+						outputTexCoords.AddLast(new Vector2D(1.0, 1.0));
+						outputOriginalTexCoords.AddLast(t3);
 
 						outputPoints.AddLast(v3);
 						outputNormals.AddLast(n3);
-						outputTexCoordsCoords.AddLast(new Vector2D(1.0, 0.0));
-						outputOriginalTexCoordsCoords.AddLast(t3);
+						outputTexCoords.AddLast(new Vector2D(1.0, 0.0));
+						outputOriginalTexCoords.AddLast(t3);
 
 						outputIndices.AddLast(ov2 + 1);
 						outputIndices.AddLast(ov3);
@@ -314,25 +314,25 @@ namespace VVVV.Nodes
 						int ov3 = outputPoints.Count;
 						outputPoints.AddLast(v3);
 						outputNormals.AddLast(n3);
-						outputTexCoordsCoords.AddLast(new Vector2D(0.0, 1.0));
-						outputOriginalTexCoordsCoords.AddLast(t3);
+						outputTexCoords.AddLast(new Vector2D(0.0, 1.0));
+						outputOriginalTexCoords.AddLast(t3);
 
 						outputPoints.AddLast(v3);
 						outputNormals.AddLast(n3);
-						outputTexCoordsCoords.AddLast(new Vector2D(0.0, 0.0));
-						outputOriginalTexCoordsCoords.AddLast(t3);
+						outputTexCoords.AddLast(new Vector2D(0.0, 0.0));
+						outputOriginalTexCoords.AddLast(t3);
 
 						int ov1 = outputPoints.Count;
 
 						outputPoints.AddLast(v1);
 						outputNormals.AddLast(n1);
-						outputTexCoordsCoords.AddLast(new Vector2D(1.0, 1.0));
-						outputOriginalTexCoordsCoords.AddLast(t1);
+						outputTexCoords.AddLast(new Vector2D(1.0, 1.0));
+						outputOriginalTexCoords.AddLast(t1);
 
 						outputPoints.AddLast(v1);
 						outputNormals.AddLast(n1);
-						outputTexCoordsCoords.AddLast(new Vector2D(1.0, 0.0));
-						outputOriginalTexCoordsCoords.AddLast(t1);
+						outputTexCoords.AddLast(new Vector2D(1.0, 0.0));
+						outputOriginalTexCoords.AddLast(t1);
 
 						outputIndices.AddLast(ov3 + 1);
 						outputIndices.AddLast(ov1);
@@ -347,12 +347,12 @@ namespace VVVV.Nodes
 				// have equal length; the loop below also stops at the shortest.
 				FOutputVertices.SliceCount = outputPoints.Count;
 				FOutputNormals.SliceCount = outputNormals.Count;
-				FOutputTexCoords.SliceCount = outputTexCoordsCoords.Count;
-				FOutputOriginalTexCoords.SliceCount = outputOriginalTexCoordsCoords.Count;
+				FOutputTexCoords.SliceCount = outputTexCoords.Count;
+				FOutputOriginalTexCoords.SliceCount = outputOriginalTexCoords.Count;
 				IEnumerator<Vector3D> vector3DEnumerator = outputPoints.GetEnumerator();
 				IEnumerator<Vector3D> normalEnumerator = outputNormals.GetEnumerator();
-				IEnumerator<Vector2D> vector2DEnumerator = outputTexCoordsCoords.GetEnumerator();
-				IEnumerator<Vector2D> originalVector2DEnumerator = outputOriginalTexCoordsCoords.GetEnumerator();
+				IEnumerator<Vector2D> vector2DEnumerator = outputTexCoords.GetEnumerator();
+				IEnumerator<Vector2D> originalVector2DEnumerator = outputOriginalTexCoords.GetEnumerator();
                 int count = 0;
                 while (vector3DEnumerator.MoveNext() && vector2DEnumerator.MoveNext() && originalVector2DEnumerator.MoveNext() && normalEnumerator.MoveNext())
                 {
