@@ -349,17 +349,17 @@ namespace VVVV.Nodes
 				FOutputNormals.SliceCount = outputNormals.Count;
 				FOutputTexCoords.SliceCount = outputTexCoords.Count;
 				FOutputOriginalTexCoords.SliceCount = outputOriginalTexCoords.Count;
-				IEnumerator<Vector3D> vector3DEnumerator = outputPoints.GetEnumerator();
+				IEnumerator<Vector3D> pointEnumerator = outputPoints.GetEnumerator();
 				IEnumerator<Vector3D> normalEnumerator = outputNormals.GetEnumerator();
-				IEnumerator<Vector2D> vector2DEnumerator = outputTexCoords.GetEnumerator();
-				IEnumerator<Vector2D> originalVector2DEnumerator = outputOriginalTexCoords.GetEnumerator();
+				IEnumerator<Vector2D> texCoordEnumerator = outputTexCoords.GetEnumerator();
+				IEnumerator<Vector2D> originalTexCoordEnumerator = outputOriginalTexCoords.GetEnumerator();
                 int count = 0;
-                while (vector3DEnumerator.MoveNext() && vector2DEnumerator.MoveNext() && originalVector2DEnumerator.MoveNext() && normalEnumerator.MoveNext())
+                while (pointEnumerator.MoveNext() && texCoordEnumerator.MoveNext() && originalTexCoordEnumerator.MoveNext() && normalEnumerator.MoveNext())
                 {
-                    FOutputVertices.SetValue3D(count, vector3DEnumerator.Current.x, vector3DEnumerator.Current.y, vector3DEnumerator.Current.z);
+                    FOutputVertices.SetValue3D(count, pointEnumerator.Current.x, pointEnumerator.Current.y, pointEnumerator.Current.z);
                     FOutputNormals.SetValue3D(count, normalEnumerator.Current.x, normalEnumerator.Current.y, normalEnumerator.Current.z);
-                    FOutputTexCoords.SetValue2D(count, vector2DEnumerator.Current.x, vector2DEnumerator.Current.y);
-                    FOutputOriginalTexCoords.SetValue2D(count, originalVector2DEnumerator.Current.x, originalVector2DEnumerator.Current.y);
+                    FOutputTexCoords.SetValue2D(count, texCoordEnumerator.Current.x, texCoordEnumerator.Current.y);
+                    FOutputOriginalTexCoords.SetValue2D(count, originalTexCoordEnumerator.Current.x, originalTexCoordEnumerator.Current.y);
                     count++;
                 } 
 
